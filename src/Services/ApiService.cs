@@ -1,0 +1,290 @@
+namespace DravaRex.Services
+{
+    using DravaRex.Models.AppModels;
+    using Newtonsoft.Json;
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
+    using System.Linq;
+    using System.Net.Http;
+    using System.Text;
+    using System.Threading.Tasks;
+
+    public class ApiService
+
+    {
+        private const string apiAddress = "http://app.service-host.example/api";
+
+        
+
+        /// <summary>
+        /// Get method to return List with POST Request
+        /// </summary>
+       public async Task<List<T>> GetListWithPost<T, T1>(T1 data, string control, string action)
+        {
+            try
+            {
+                var httpClient = new HttpClient();
+                var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+                var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+
+                var respone = await httpClient.PostAsync(url, content);
+                var jsonString = await respone.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<List<T>>(jsonString);
+            }
+            catch(Exception _Ex)
+            {               
+                return null;
+            }
+
+        }
+
+        public async Task<ObservableCollection<T>> GetListWithPostWithParameters<T, T1>(List<T1> data, Dictionary<string, string> d, string control, string action)
+        {
+            var httpClient = new HttpClient();
+            HttpResponseMessage respone = null;
+            var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+            StringBuilder parameters = new StringBuilder()
+                .Append("?");
+
+            if (d.Count > 0)
+            {
+                var lastItem = d.ElementAt(d.Count - 1);
+                d.Remove("TimeStamp");
+
+                foreach (KeyValuePair<string, string> item in d)
+                {
+                    if (item.Key != lastItem.Key)
+                    {
+                        parameters
+                         .Append(item.Key + "=" + item.Value)
+                         .Append("&");
+                    }
+                    else
+                    {
+                        parameters
+                        .Append(item.Key + "=" + item.Value);
+                    }
+
+                }
+
+                var url = string.Format("{0}/{1}/{2}{3}", apiAddress, control, action, parameters);
+                respone = httpClient.PostAsync(url, content).Result;
+            }
+            else
+            {
+                var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+                respone = httpClient.PostAsync(url, content).Result;
+            }
+
+            
+            var jsonString = await respone.Content.ReadAsStringAsync();
+
+            return JsonConvert.DeserializeObject<ObservableCollection<T>>(jsonString);
+
+        }
+
+        public async Task<T> GetOneWithPost<T, T1>(T1 data, string control, string action)
+        {
+            var httpClient = new HttpClient();
+            var json = JsonConvert.SerializeObject(data);
+            var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+            var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+
+            var respone = await httpClient.PostAsync(url, content);
+            var jsonString = await respone.Content.ReadAsStringAsync();
+            
+
+            return JsonConvert.DeserializeObject<T>(jsonString);
+        }
+
+        public async Task<T> GetOne<T>(Dictionary<string, string> data, string control, string action)
+        {
+            var httpClient = new HttpClient();
+            HttpResponseMessage respone = null;
+            StringBuilder parameters = new StringBuilder()
+                .Append("?");
+                if (data != null && data.Count > 0)
+                {
+                    var lastItem = data.ElementAt(data.Count - 1);
+                   
+                    foreach (KeyValuePair<string, string> item in data)
+                    {
+                        if (item.Key != lastItem.Key)
+                        {
+                            parameters
+                             .Append(item.Key + "=" + item.Value)
+                             .Append("&");
+                        }
+                        else
+                        {
+                            parameters
+                            .Append(item.Key + "=" + item.Value);
+                        }
+
+                    }
+
+                    var url = string.Format("{0}/{1}/{2}{3}", apiAddress, control, action, parameters);
+                        respone = await httpClient.GetAsync(url);
+                    } else {
+                        var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+                        respone = await httpClient.GetAsync(url);
+                    }
+
+            var jsonString = await respone.Content.ReadAsStringAsync();
+
+
+            return JsonConvert.DeserializeObject<T>(jsonString);
+        }
+
+        public async Task<ObservableCollection<T>> GetListO<T>(string control, string action, Dictionary<string, string> data)
+        {
+            try
+            {
+                var httpClient = new HttpClient();
+                HttpResponseMessage respone = null;
+                StringBuilder parameters = new StringBuilder()
+                    .Append("?");
+                if (data != null && data.Count > 0)
+                {
+                    var lastItem = data.ElementAt(data.Count - 1);
+
+                    foreach (KeyValuePair<string, string> item in data)
+                    {
+                        if (item.Key != lastItem.Key)
+                        {
+                            parameters
+                             .Append(item.Key + "=" + item.Value)
+                             .Append("&");
+                        }
+                        else
+                        {
+                            parameters
+                            .Append(item.Key + "=" + item.Value);
+                        }
+
+                    }
+
+                    var url = string.Format("{0}/{1}/{2}{3}", apiAddress, control, action, parameters);
+                    respone = await httpClient.GetAsync(url);
+                }
+                else
+                {
+                    var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+                    respone = await httpClient.GetAsync(url);
+                }
+
+                var jsonString = await respone.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<ObservableCollection<T>>(jsonString);
+            }
+            catch(Exception _Ex)
+            {
+                return null;
+            }
+        }
+
+        public async Task<List<T>> GetList<T>(string control, string action, Dictionary<string, string> data)
+        {
+            try
+            {
+                var httpClient = new HttpClient();
+                HttpResponseMessage respone = null;
+                StringBuilder parameters = new StringBuilder()
+                    .Append("?");
+                if (data != null && data.Count > 0)
+                {
+                    var lastItem = data.ElementAt(data.Count - 1);
+
+                    foreach (KeyValuePair<string, string> item in data)
+                    {
+                        if (item.Key != lastItem.Key)
+                        {
+                            parameters
+                             .Append(item.Key + "=" + item.Value)
+                             .Append("&");
+                        }
+                        else
+                        {
+                            parameters
+                            .Append(item.Key + "=" + item.Value);
+                        }
+
+                    }
+
+                    var url = string.Format("{0}/{1}/{2}{3}", apiAddress, control, action, parameters);
+                    respone = await httpClient.GetAsync(url);
+                }
+                else
+                {
+                    var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+                    respone = await httpClient.GetAsync(url);
+                }
+
+                var jsonString = await respone.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<List<T>>(jsonString);
+            }
+            catch (Exception _Ex)
+            {
+                return null;
+            }
+        }
+        public async Task<List<T>> GetLists<T>(string control, string action)
+        {
+            var httpClient = new HttpClient();
+            var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+            var respone = await httpClient.GetAsync(url);
+
+            var jsonString = await respone.Content.ReadAsStringAsync();
+
+            return JsonConvert.DeserializeObject<List<T>>(jsonString);               
+        }
+
+
+        public async Task<T> GetOneFild<T>(string control, string action, Dictionary<string, string> data)
+        {
+            var httpClient = new HttpClient();
+            HttpResponseMessage respone = null;
+            StringBuilder parameters = new StringBuilder()
+                .Append("?");
+                if (data != null && data.Count > 0)
+                {
+                    var lastItem = data.ElementAt(data.Count - 1);
+
+                    foreach (KeyValuePair<string, string> item in data)
+                    {
+                        if (item.Key != lastItem.Key)
+                        {
+                            parameters
+                             .Append(item.Key + "=" + item.Value)
+                             .Append("&");
+                        }
+                        else
+                        {
+                            parameters
+                            .Append(item.Key + "=" + item.Value);
+                        }
+
+                    }
+
+                    var url = string.Format("{0}/{1}/{2}{3}", apiAddress, control, action, parameters);
+                        respone = await httpClient.GetAsync(url);
+                    } else {
+                        var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
+                        respone = await httpClient.GetAsync(url);
+                    }
+
+            var jsonString = await respone.Content.ReadAsStringAsync();
+
+
+            return JsonConvert.DeserializeObject<List<T>>(jsonString)[0];                                            
+        }
+
+
+       
+
+    }
+
+}
