@@ -1,6 +1,5 @@
 namespace DravaRex.Services
 {
-    using DravaRex.Models.AppModels;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
@@ -13,7 +12,7 @@ namespace DravaRex.Services
     public class ApiService
 
     {
-        private const string apiAddress = "http://app.service-host.example/api";
+        private static readonly string apiAddress = Environment.GetEnvironmentVariable("DRAVAREX_API") ?? "http://app.service-host.example/api";
 
         
 
@@ -185,7 +184,7 @@ namespace DravaRex.Services
             }
         }
 
-        public async Task<List<T>> GetList<T>(string control, string action, Dictionary<string, string> data)
+        public async Task<List<T>> GetList<T>(string control, string action = "", Dictionary<string, string> data = null)
         {
             try
             {

@@ -3,7 +3,6 @@ using DravaRex.Models;
 using DravaRex.Services;
 using DravaRex.Views;
 using DravaRex.Views.Registration;
-using DravaRex.Views.Shopping;
 using Plugin.Connectivity;
 using System;
 using System.Linq;

@@ -20,6 +20,8 @@ namespace DravaRex.Views
             try
             {
                 InitializeComponent();
+                // The page title comes from the view model.
+                BindingContext = new ViewModel.AboutUsViewModel();
                 // Binds an empty list first so the carousel has a source before the download
                 // completes.
                 carousel.ItemsSource = slideShows;

@@ -66,9 +66,6 @@ namespace DravaRex.Views
             try
             {
                 base.OnAppearing();
-                // InitializeComponent runs again on each appearance, so the XAML tree and its
-                // named labels are rebuilt and refilled every time the menu opens.
-                InitializeComponent();
 
                 // A fresh MenuViewModel per appearance gives the logo and label tap commands and
                 // the item list a new binding source each time.

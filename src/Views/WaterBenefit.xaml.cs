@@ -21,6 +21,8 @@ namespace DravaRex.Views
             try
             {
                 InitializeComponent();
+                // The page title comes from the view model.
+                BindingContext = new ViewModel.WaterBenefitViewModel();
                 carousel.ItemsSource = slideShows;
                 // Runs before the page is shown; the constructor returns at the first await.
                 getData();

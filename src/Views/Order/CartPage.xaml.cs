@@ -2,7 +2,6 @@ using Acr.UserDialogs;
 using DravaRex.Models;
 using DravaRex.Services;
 using DravaRex.Views.Registration;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Linq;
 using System.Threading;

@@ -11,6 +11,7 @@ using Plugin.Connectivity;
 using Plugin.Geolocator;
 using Plugin.LocalNotifications;
 using Xamarin.Forms.GoogleMaps;
+using Region = DravaRex.Models.Region;
 
 namespace DravaRex.Views.Order
 {

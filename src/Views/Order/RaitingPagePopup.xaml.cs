@@ -1,5 +1,4 @@
 using DravaRex.ViewModel;
-using DravaRex.Views.Account;
 using Rg.Plugins.Popup.Pages;
 using System;
 using Xamarin.Forms;

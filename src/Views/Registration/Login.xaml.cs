@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using DravaRex.Models;
 using DravaRex.Services;
-using DravaRex.Utility;
 using DravaRex.ViewModel;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.Xaml;
+using Region = DravaRex.Models.Region;
 
 namespace DravaRex.Views.Registration
 {

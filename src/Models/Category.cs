@@ -1,0 +1,6 @@
+namespace DravaRex.Models
+{
+    public class Category
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace DravaRex.Models
+{
+    public class City
+    {
+        public int cityId { get; set; }
+        public string cityName { get; set; }
+    }
+}
