@@ -25,46 +25,16 @@ namespace DravaRex.Tests
             this.phone = phone;
         }
 
-        /// <summary>
-        /// Registers through the API, as another phone would have, and returns the new user's id.
-        /// </summary>
-        private int Registered(string email, string password, string name)
-        {
-            var json = phone.Post("user/sinup", "{\"fullname\":\"" + name + "\",\"email\":\"" + email + "\",\"password\":\"" + password + "\",\"place_Id\":\"1\",\"cityId\":\"11\",\"map_lat\":\"24.7\",\"map_lng\":\"46.8\"}");
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<User>(json).UserId;
-        }
-
-        /// <summary>
-        /// From a fresh start, the side menu's sign-up label opens Login.
-        /// </summary>
-        private Login OpenLogin()
-        {
-            phone.Start();
-            var menu = (MasterDetailPage)phone.Top;
-            phone.Tap(phone.Ui(() => menu.Master.FindByName<Label>("login")));
-            return Assert.IsType<Login>(phone.Top);
-        }
-
-        private Entry[] Entries(Login login) => phone.Ui(() => Phone.All<Entry>(login).ToArray());
-
-        private void SignIn(Login login, string email, string password)
-        {
-            var entries = Entries(login);
-            phone.Type(entries[0], email);
-            phone.Type(entries[1], password);
-            phone.Click(phone.Ui(() => Phone.All<Button>(login).First()));
-        }
-
         private Login OpenRegistration()
         {
-            var login = OpenLogin();
+            var login = phone.OpenLogin();
             phone.Tap(phone.Ui(() => Phone.All<Label>(login).First(l => l.Text == phone.T("Registration"))));
             return login;
         }
 
         private void FillRegistration(Login login, string name, string password, string email)
         {
-            var entries = Entries(login);
+            var entries = phone.Entries(login);
             phone.Type(entries[2], name);
             phone.Type(entries[3], password);
             phone.Type(entries[4], "0500000001");
@@ -178,13 +148,13 @@ namespace DravaRex.Tests
         public void RegisterRefusesAUsedEmailAndAMissingNameOrPassword()
         {
             var email = Guid.NewGuid() + "@example.com";
-            Registered(email, "secret", "ريم");
+            phone.Registered(email, "secret", "ريم");
             var login = OpenRegistration();
             FillRegistration(login, "ريم", "secret", email);
             phone.Click(phone.Ui(() => Phone.All<Button>(login).Last()));
             phone.SeeToast("هذا البريد الإلكتروني مستخدم من قبل");
 
-            var entries = Entries(login);
+            var entries = phone.Entries(login);
             phone.Type(entries[2], "");
             phone.Click(phone.Ui(() => Phone.All<Button>(login).Last()));
             phone.SeeToast("تاكد من إكمال البيانات");
@@ -195,10 +165,10 @@ namespace DravaRex.Tests
         public void SignInOpensTheMenuAsTheUserAndARestartKeepsIt()
         {
             var email = Guid.NewGuid() + "@example.com";
-            var id = Registered(email, "secret", "نورة");
-            var login = OpenLogin();
+            var id = phone.Registered(email, "secret", "نورة");
+            var login = phone.OpenLogin();
 
-            SignIn(login, email, "secret");
+            phone.SignIn(login, email, "secret");
 
             phone.Until(() => phone.Top is menu, "menu after signing in");
             Assert.Equal(id, UserData.Id_User);
@@ -214,12 +184,12 @@ namespace DravaRex.Tests
         public void SignInRefusesAWrongPasswordAndAnEmptyField()
         {
             var email = Guid.NewGuid() + "@example.com";
-            Registered(email, "secret", "هند");
-            var login = OpenLogin();
+            phone.Registered(email, "secret", "هند");
+            var login = phone.OpenLogin();
 
-            SignIn(login, email, "wrong");
+            phone.SignIn(login, email, "wrong");
             phone.SeeToast("البريد الإلكتروني أو كلمة السر غير صحيحة");
-            SignIn(login, email, "");
+            phone.SignIn(login, email, "");
             phone.SeeToast("تاكد من إكمال البيانات");
             Assert.IsType<Login>(phone.Top);
             Assert.Equal(0, UserData.Id_User);
@@ -228,15 +198,15 @@ namespace DravaRex.Tests
         [Fact]
         public void GuestEntryOpensTheMenuAndLogOutDropsTheUserAndTheCart()
         {
-            var login = OpenLogin();
+            var login = phone.OpenLogin();
             phone.Tap(phone.Ui(() => Phone.All<Label>(login).First(l => l.Text == phone.T("LoginSkip"))));
             phone.Until(() => phone.Top is menu, "menu after skipping");
             Assert.Equal(0, UserData.Id_User);
 
             var email = Guid.NewGuid() + "@example.com";
-            Registered(email, "secret", "فهد");
-            login = OpenLogin();
-            SignIn(login, email, "secret");
+            phone.Registered(email, "secret", "فهد");
+            login = phone.OpenLogin();
+            phone.SignIn(login, email, "secret");
             phone.Until(() => phone.Top is menu, "menu after signing in");
             phone.Ui(() => { var item = new OrderItem { product_id = 1, Price = 20, Quantity = 2 }; SqliteService.InsertOrReplace(ref item); });
 
@@ -251,8 +221,8 @@ namespace DravaRex.Tests
         public void LanguageSwitchRebuildsTheMenuInEnglishKeepsItOnTheStoredUserAndAcrossRestarts()
         {
             var email = Guid.NewGuid() + "@example.com";
-            var id = Registered(email, "secret", "ليلى");
-            SignIn(OpenLogin(), email, "secret");
+            var id = phone.Registered(email, "secret", "ليلى");
+            phone.SignIn(phone.OpenLogin(), email, "secret");
             phone.Until(() => phone.Top is menu, "menu after signing in");
 
             phone.Menu("English");

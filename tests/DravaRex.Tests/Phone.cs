@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using DravaRex.Api;
 using DravaRex.Host;
+using DravaRex.Views.Registration;
 using DravaRex.Models;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -152,6 +153,48 @@ namespace DravaRex.Tests
             var index = Ui(() => list.ItemsSource.Cast<Models.MenuItem>().ToList().FindIndex(item => item.Name == name));
             Assert.True(index >= 0, "menu entry " + name);
             TapRow(list, index);
+        }
+
+        /// <summary>
+        /// Registers through the API, as another phone would have, and returns the new user's id.
+        /// </summary>
+        public int Registered(string email, string password, string name)
+        {
+            var json = Post("user/sinup", "{\"fullname\":\"" + name + "\",\"email\":\"" + email + "\",\"password\":\"" + password + "\",\"place_Id\":\"1\",\"cityId\":\"11\",\"map_lat\":\"24.7\",\"map_lng\":\"46.8\"}");
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<User>(json).UserId;
+        }
+
+        /// <summary>
+        /// From a fresh start, the side menu's sign-up label opens Login.
+        /// </summary>
+        public Login OpenLogin()
+        {
+            Start();
+            var menu = (MasterDetailPage)Top;
+            Tap(Ui(() => menu.Master.FindByName<Label>("login")));
+            return Assert.IsType<Login>(Top);
+        }
+
+        public Entry[] Entries(Login login) => Ui(() => Phone.All<Entry>(login).ToArray());
+
+        public void SignIn(Login login, string email, string password)
+        {
+            var entries = Entries(login);
+            Type(entries[0], email);
+            Type(entries[1], password);
+            Click(Ui(() => Phone.All<Button>(login).First()));
+        }
+
+        /// <summary>
+        /// A fresh start, then signed in through Login as a new user; returns the user's id.
+        /// </summary>
+        public int SignedIn(string name)
+        {
+            var email = Guid.NewGuid() + "@example.com";
+            var id = Registered(email, "secret", name);
+            SignIn(OpenLogin(), email, "secret");
+            Until(() => Top is Views.menu, "menu after signing in");
+            return id;
         }
 
         public string Get(string path) => new HttpClient().GetStringAsync(ApiAddress + "/" + path).Result;

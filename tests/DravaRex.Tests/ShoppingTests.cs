@@ -29,12 +29,10 @@ namespace DravaRex.Tests
         /// </summary>
         private ItemsPage Products(bool signedIn = true)
         {
-            phone.Start();
             if (signedIn)
-            {
-                var json = phone.Post("user/sinup", "{\"fullname\":\"عميل\",\"email\":\"" + Guid.NewGuid() + "@example.com\",\"password\":\"secret\"}");
-                UserData.Id_User = Newtonsoft.Json.JsonConvert.DeserializeObject<User>(json).UserId;
-            }
+                phone.SignedIn("عميل");
+            else
+                phone.Start();
             phone.Menu("إنشاء طلبية");
             var page = Assert.IsType<ItemsPage>(phone.Top);
             phone.Until(() => List(page).ItemsSource is System.Collections.Generic.List<OrderItem> items && items.Count == 4, "the products");
