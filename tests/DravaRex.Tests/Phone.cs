@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -11,6 +12,7 @@ using DravaRex.Views.Registration;
 using DravaRex.Models;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -160,8 +162,13 @@ namespace DravaRex.Tests
         /// </summary>
         public int Registered(string email, string password, string name)
         {
-            var json = Post("user/sinup", "{\"fullname\":\"" + name + "\",\"email\":\"" + email + "\",\"password\":\"" + password + "\",\"place_Id\":\"1\",\"cityId\":\"11\",\"map_lat\":\"24.7\",\"map_lng\":\"46.8\"}");
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<User>(json).UserId;
+            var arabic = new CultureInfo("ar-SA");
+            var user = new User
+            {
+                fullname = name, email = email, password = password, phone = "0511111111", address = "حي النخيل",
+                place_Id = "1", cityId = "11", map_lat = 24.7.ToString(arabic), map_lng = 46.8.ToString(arabic)
+            };
+            return JsonConvert.DeserializeObject<User>(Post("user/sinup", JsonConvert.SerializeObject(user))).UserId;
         }
 
         /// <summary>

@@ -75,14 +75,15 @@ namespace DravaRex.Views.Registration
         {
             getLoc(e.Point.Latitude, e.Point.Longitude);
         }
-        void getData()
+        async void getData()
         {
             try
             {
                 // With no connection neither request is sent and the page is popped.
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    getCitysData();
+                    // The regions are loaded first, so the user's region and city can be selected.
+                    await getCitysData();
                     getUserData();
                 }
                 else
@@ -116,6 +117,7 @@ namespace DravaRex.Views.Registration
                     phone.Text = user.phone;
                     phone_2.Text = user.phone_2;
                     address.Text = user.address;
+                    ((LoginViewModel)BindingContext).user.email = user.email;
                     // A stored location is shown as is; only when either coordinate is empty does
                     // the page fall back to GPS.
                     if (!string.IsNullOrEmpty(user.map_lat) && !string.IsNullOrEmpty(user.map_lng))
@@ -163,10 +165,9 @@ namespace DravaRex.Views.Registration
                         }
                     }
 
-                    // Relies on getCitysData having filled list_Data first; both run unawaited, so
-                    // if the user data arrives earlier this throws and the catch swallows it.
-                    // Setting p_list here raises pickQuestion_SelectedIndexChanged, which fills
-                    // cities_Data before the next line reads it.
+                    // getData fills list_Data before this runs. Setting p_list here raises
+                    // pickQuestion_SelectedIndexChanged, which fills cities_Data before the next
+                    // line reads it.
                     p_list.SelectedIndex = list_Data.IndexOf(list_Data.SingleOrDefault(x => x.ID == int.Parse(user.place_Id))); ;
                     // SingleOrDefault returns null when the id is missing, IndexOf(null) gives -1
                     // and the picker is left empty; a duplicate id throws instead.
@@ -187,7 +188,7 @@ namespace DravaRex.Views.Registration
             }
         }
 
-        async void getCitysData()
+        async System.Threading.Tasks.Task getCitysData()
         {
             try
             {
