@@ -166,9 +166,12 @@ namespace DravaRex.Tests
         {
             var email = Guid.NewGuid() + "@example.com";
             var id = phone.Registered(email, "secret", "نورة");
-            var login = phone.OpenLogin();
+            phone.Start();
+            phone.Menu("الطلبات");
+            phone.Answer(true);
+            phone.Until(() => phone.Top is Login, "Login after Go");
 
-            phone.SignIn(login, email, "secret");
+            phone.SignIn((Login)phone.Top, email, "secret");
 
             phone.Until(() => phone.Top is menu, "menu after signing in");
             Assert.Equal(id, UserData.Id_User);
@@ -202,6 +205,7 @@ namespace DravaRex.Tests
             phone.Tap(phone.Ui(() => Phone.All<Label>(login).First(l => l.Text == phone.T("LoginSkip"))));
             phone.Until(() => phone.Top is menu, "menu after skipping");
             Assert.Equal(0, UserData.Id_User);
+            Assert.Equal("التسجيل", phone.Ui(() => ((MasterDetailPage)phone.Top).Master.FindByName<Label>("login").Text));
 
             var email = Guid.NewGuid() + "@example.com";
             phone.Registered(email, "secret", "فهد");

@@ -50,8 +50,8 @@ namespace DravaRex.Tests
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => alert = args);
         }
 
-        public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "dravarex-tests-" + Guid.NewGuid());
-        public string ApiAddress { get; }
+        private string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "dravarex-tests-" + Guid.NewGuid());
+        private string ApiAddress { get; }
         public Store Store => api.Services.GetRequiredService<Store>();
 
         /// <summary>

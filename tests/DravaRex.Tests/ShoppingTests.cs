@@ -104,6 +104,19 @@ namespace DravaRex.Tests
         }
 
         [Fact]
+        public void ProductRowsPutThePriceAndTheNameInTheCultureColumns()
+        {
+            phone.Start();
+            phone.Menu("English");
+            phone.Menu("New Order");
+            var page = Assert.IsType<ItemsPage>(phone.Top);
+            phone.Until(() => List(page).ItemsSource is System.Collections.Generic.List<OrderItem>, "the products");
+            Assert.Equal("20 R.S", phone.Ui(() => ((Label)Part(page, 0, 0)).Text));
+            Assert.Equal(1, phone.Ui(() => Grid.GetColumn(Part(page, 0, 0))));
+            Assert.Equal(0, phone.Ui(() => Grid.GetColumn(Part(page, 0, 1))));
+        }
+
+        [Fact]
         public void CartButtonOpensTheCartOrSaysItIsEmpty()
         {
             var page = Products();

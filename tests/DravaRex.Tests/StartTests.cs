@@ -29,6 +29,7 @@ namespace DravaRex.Tests
             Assert.Equal("ar-SA", stored.CurrentCulture);
             Assert.Equal("مستخدم رواء", stored.fullname);
             var entries = phone.Ui(() => menu.Master.FindByName<ListView>("listV").ItemsSource.Cast<Models.MenuItem>().Select(item => item.Name).ToArray());
+            Assert.Equal("التسجيل", phone.Ui(() => menu.Master.FindByName<Label>("login").Text));
             Assert.Equal(new[] { "إنشاء طلبية", "الطلبات", "سلة المشتريات", "أكواد الخصم", "البيانات الشخصية", "عن زافيرا", "فوائد المياه", "اتصل بنا", "مشاركة التطبيق", "English" }, entries);
 
             phone.Start(fresh: false);
