@@ -25,11 +25,6 @@ namespace DravaRex.Host
             queue.Add(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            Invoke(() => { d(state); return true; });
-        }
-
         /// <summary>
         /// Runs f on the main thread and returns its result, as a touch on the screen would.
         /// </summary>

@@ -7,8 +7,7 @@ namespace CarouselView.FormsPlugin.Abstractions
 {
     public enum CarouselViewOrientation
     {
-        Horizontal,
-        Vertical
+        Horizontal
     }
 
     public class CarouselViewControl : View

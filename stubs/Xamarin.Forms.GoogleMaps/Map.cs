@@ -42,7 +42,6 @@ namespace Xamarin.Forms.GoogleMaps
 
     public enum PinType
     {
-        Generic,
         Place
     }
 
