@@ -5,6 +5,7 @@ using DravaRex.Views;
 using DravaRex.Views.Registration;
 using Plugin.Connectivity;
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using Xamarin.Forms;
@@ -15,7 +16,7 @@ namespace DravaRex.ViewModel
     /// Cart screen state: the order is rebuilt from the on-device OrderItem table, and the commands
     /// send, clear or trim that table.
     /// </summary>
-    class CartPageViewModel
+    class CartPageViewModel : INotifyPropertyChanged
     {
 
         public Order order { get; set; }
@@ -34,6 +35,7 @@ namespace DravaRex.ViewModel
         public Command Cancel_process { get; set; }
         public Command deleteItem_process { get; set; }
         public Command updateData { get; set; }
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public CartPageViewModel()
         {
@@ -54,8 +56,8 @@ namespace DravaRex.ViewModel
         }
 
         /// <summary>
-        /// Replaces order with a fresh object each call, so a binding that holds the old reference
-        /// will not see the new totals unless the view rebinds.
+        /// Replaces order with a fresh object each call and then tells the bound view that every
+        /// property changed, so it shows the new items and totals.
         /// </summary>
         void getData()
         {
@@ -81,6 +83,7 @@ namespace DravaRex.ViewModel
                 Label_Cart_Price = order.Total + " ر.س";
 
             }
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
         }
         async void Command_Complete_process()
         {

@@ -6,6 +6,7 @@ using Plugin.Connectivity;
 using Plugin.Geolocator;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -17,12 +18,13 @@ namespace DravaRex.ViewModel
     /// Loads the category list from the "Produtcs" service path as soon as the view model is built;
     /// the path is spelled as the service expects it.
     /// </summary>
-    class CategoryViewModel
+    class CategoryViewModel : INotifyPropertyChanged
     {
         List<Category> Categorys { get; set; }
 
         public List<Category> list { get; set; }
         public TextAlignment HorizontalAlignment { get; set; }
+        public event PropertyChangedEventHandler PropertyChanged;
 
 
         public CategoryViewModel()
@@ -54,11 +56,13 @@ namespace DravaRex.ViewModel
                 }
                 await getDataAsnc();
 
-                // The view sees list only after this assignment, once the request has finished.
+                // The view sees list only after this assignment, once the request has finished,
+                // and is told of it.
                 list = Categorys;
-                // When offline, Categorys stays null, so Count throws here and the outer catch
-                // shows an error toast after the connection toast.
-                if (Categorys.Count <= 0)
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(list)));
+                // When offline or after a failed request, Categorys stays null and its toast has
+                // already been shown.
+                if (Categorys != null && Categorys.Count <= 0)
                 {
                     if (Thread.CurrentThread.CurrentCulture.Name != "ar-SA")
                     {

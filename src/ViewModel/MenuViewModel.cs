@@ -352,13 +352,14 @@ namespace DravaRex.ViewModel
             catch (Exception) { }
         }
         /// <summary>
-        /// Dropping the User table clears the stored culture and user id. Dropping OrderItem
-        /// empties the local cart.
+        /// Dropping the User table clears the stored culture and user id, and the in-memory id is
+        /// reset so the login gates close. Dropping OrderItem empties the local cart.
         /// </summary>
         private void GoToLogout()
         {
             try
             {
+                UserData.Id_User = 0;
                 SqliteService.DropTable<User>();
                 SqliteService.DropTable<OrderItem>();
 

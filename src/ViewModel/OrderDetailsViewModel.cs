@@ -42,8 +42,7 @@ namespace DravaRex.ViewModel
                 {
                     Grid_C0 = 1;
                     Grid_C1 = 0;
-                    // No space before the word, so 3 items shows as "3products".
-                    Label_Raiting_Count = this.order.OrderItems.Count + "products";
+                    Label_Raiting_Count = this.order.OrderItems.Count + " products";
                     Label_Raiting_Price = this.order.Total + " R.S";
                     HorizontalAlignment = TextAlignment.Start;
                 }

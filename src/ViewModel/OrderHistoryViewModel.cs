@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using Xamarin.Forms;
 using DravaRex.Models;
 using DravaRex.Services;
@@ -13,16 +14,16 @@ namespace DravaRex.ViewModel
     /// <summary>
     /// Holds the column layout and the fetched order list for the history screen.
     /// </summary>
-    class OrderHistoryViewModel
+    class OrderHistoryViewModel : INotifyPropertyChanged
     {
         #region ### Parameters ###
         public int Grid_C0 { get; set; }
         public int Grid_C1 { get; set; }
         /// <summary>
-        /// A plain List with no change notification, so a view bound before the fetch completes is
-        /// not told of the new value.
+        /// Filled by the fetch the constructor starts; PropertyChanged tells a bound view.
         /// </summary>
         public List<Order> list { get; set; }
+        public event PropertyChangedEventHandler PropertyChanged;
 
         #endregion
 
@@ -41,6 +42,7 @@ namespace DravaRex.ViewModel
                     Grid_C0 = 0;
                     Grid_C1 = 1;
                 }
+                getData();
             }
             catch (Exception) { }
         }
@@ -81,6 +83,7 @@ namespace DravaRex.ViewModel
                     // Orders are requested per user at "get/{Id_User}". For example, user 42 asks
                     // for "get/42".
                     this.list = await Api.GetList<Order>("order", "get/" + UserData.Id_User, null);
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(list)));
                 }
                 else
                 {

@@ -219,6 +219,11 @@ namespace DravaRex.Tests
             Assert.IsType<Login>(phone.Top);
             Assert.False(phone.Ui(() => SqliteService.IsExists("User")));
             Assert.False(phone.Ui(() => SqliteService.IsExists("OrderItem")));
+
+            phone.Start(fresh: false);
+            phone.Menu("الطلبات");
+            phone.Answer(false);
+            Assert.IsType<menu>(phone.Top);
         }
 
         [Fact]
