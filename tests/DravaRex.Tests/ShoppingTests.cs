@@ -150,6 +150,13 @@ namespace DravaRex.Tests
             Assert.Equal("40 ر.س", Label(cart, "Cart_Price_AR"));
             Assert.Equal("2 ر.س", Label(cart, "Value_Added_AR"));
             Assert.Equal("42 ر.س", Label(cart, "Total_AR"));
+
+            phone.Tap(phone.Ui(() => ((Grid)((Frame)((ViewCell)phone.Row(List(cart), 0)).View).Content).Children.OfType<FFImageLoading.Svg.Forms.SvgCachedImage>().Single()));
+            phone.Answer(true);
+            phone.Until(() => SqliteService.GetList<OrderItem>().Count(x => x.IsVisible) == 0, "the cart emptied");
+            phone.Click(phone.Ui(() => Phone.All<Button>(cart.Detail).First()));
+            phone.SeeToast("لا توجد منتجات في السلة");
+            Assert.IsType<CartPage>(phone.Top);
         }
 
         [Fact]
@@ -184,11 +191,16 @@ namespace DravaRex.Tests
             var checkout = Checkout();
             var map = phone.Ui(() => checkout.FindByName<Map>("MyMap"));
             Assert.Equal(new Position(24.739143, 46.8842807), phone.Ui(() => map.Pins.Single().Position));
+            phone.Pick(checkout.FindByName<Picker>("p_list"), "منطقة الرياض");
+            phone.Pick(checkout.FindByName<Picker>("c_list"), "الخرج");
             phone.Pick(checkout.FindByName<Picker>("p_list"), "المنطقة الشرقية");
-            phone.Pick(checkout.FindByName<Picker>("c_list"), "الخبر");
-            phone.Ui(() => map.SendMapLongClicked(new Position(26.28, 50.2)));
             phone.Type(checkout.FindByName<Entry>("address"), "حي الراكة");
             phone.Type(checkout.FindByName<Entry>("Notes"), "بعد العصر");
+            phone.Click(phone.Ui(() => Phone.All<Button>(checkout).Single()));
+            phone.SeeToast("تاكد من إكمال البيانات");
+            Assert.IsType<OrderEnd>(phone.Top);
+            phone.Pick(checkout.FindByName<Picker>("c_list"), "الخبر");
+            phone.Ui(() => map.SendMapLongClicked(new Position(26.28, 50.2)));
             phone.Click(phone.Ui(() => Phone.All<Button>(checkout).Single()));
 
             phone.Until(() => phone.Top is menu, "menu after the order");
@@ -201,8 +213,8 @@ namespace DravaRex.Tests
             Assert.Equal("32", order.cityId);
             Assert.Equal("حي الراكة", order.address);
             Assert.Equal("بعد العصر", order.Notes);
-            Assert.Equal(phone.Ui(() => 26.28 + ""), order.map_lat);
-            Assert.Equal(phone.Ui(() => 50.2 + ""), order.map_lng);
+            Assert.Equal("26.28", order.map_lat);
+            Assert.Equal("50.2", order.map_lng);
         }
 
         [Fact]

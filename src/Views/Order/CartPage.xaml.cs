@@ -89,9 +89,9 @@ namespace DravaRex.Views.Order
                         UserDialogs.Instance.Toast("لا توجد منتجات في السلة", TimeSpan.FromSeconds(5));
                     else
                         UserDialogs.Instance.Toast("There are no products in the cart", TimeSpan.FromSeconds(5));
-                    // With no cart table there is nothing to show, so the page closes, and the
-                    // return skips the totals.
-                    Application.Current.MainPage.Navigation.PopAsync();
+                    // With no cart table there is nothing to show, so the page closes once it has
+                    // been pushed (this runs in the constructor), and the return skips the totals.
+                    Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.Navigation.PopAsync());
                     return;
                 }
                 order.Total = order.OrderItems.Sum(x => x.Total);
@@ -155,9 +155,8 @@ namespace DravaRex.Views.Order
         {
             try
             {
-                // Checkout only continues while the cart table exists, which is the same test
-                // getData uses.
-                if (SqliteService.IsExists("OrderItem") == false)
+                // Checkout only continues while the cart table exists and holds visible items.
+                if (SqliteService.IsExists("OrderItem") == false || order.OrderItems.Count == 0)
                 {
                     if (Thread.CurrentThread.CurrentCulture.Name == "ar-SA")
                         UserDialogs.Instance.Toast("لا توجد منتجات في السلة", TimeSpan.FromSeconds(5));

@@ -456,7 +456,13 @@ namespace DravaRex.Views.Order
 
                 if (!string.IsNullOrEmpty(ob.Quantity + "") && ob.Quantity >= 0)
                 {
-                    if (SqliteService.InsertOrReplace<OrderItem>(ref ob))
+                    // A quantity of 0 removes the row from the local cart, as the minus does.
+                    if (ob.Quantity == 0)
+                    {
+                        SqliteService.Delete<OrderItem>(ref ob);
+                        UserDialogs.Instance.HideLoading();
+                    }
+                    else if (SqliteService.InsertOrReplace<OrderItem>(ref ob))
                     {
                         UserDialogs.Instance.HideLoading();
                     }

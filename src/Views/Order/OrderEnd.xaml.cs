@@ -4,6 +4,7 @@ using DravaRex.Services;
 using Acr.UserDialogs;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -79,10 +80,10 @@ namespace DravaRex.Views.Order
                     Type = PinType.Place,
                 });
                 MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(lat, lng), Distance.FromMeters(50)), true);
-                // The coordinates are stored as text made by string concatenation, so their format
-                // follows the current culture.
-                order.map_lat = lat + "";
-                order.map_lng = lng + "";
+                // The coordinates are sent as text with a point for the decimals, whatever the
+                // current culture.
+                order.map_lat = lat.ToString(CultureInfo.InvariantCulture);
+                order.map_lng = lng.ToString(CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
@@ -119,8 +120,8 @@ namespace DravaRex.Views.Order
                     var pos = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(10000));
 
                     MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(pos.Latitude, pos.Longitude), Distance.FromMeters(50)), true);
-                    // This adds a pin without clearing the old ones, so the default "Location" pin
-                    // stays next to "Current".
+                    // The default "Location" pin is replaced by "Current".
+                    MyMap.Pins.Clear();
                     MyMap.Pins.Add(new Pin()
                     {
 
@@ -129,8 +130,8 @@ namespace DravaRex.Views.Order
                         Type = PinType.Place,
 
                     });
-                    order.map_lat = pos.Latitude + "";
-                    order.map_lng = pos.Longitude + "";
+                    order.map_lat = pos.Latitude.ToString(CultureInfo.InvariantCulture);
+                    order.map_lng = pos.Longitude.ToString(CultureInfo.InvariantCulture);
 
                     MyMap.MapType = MapType.Street;
 
@@ -154,11 +155,13 @@ namespace DravaRex.Views.Order
             }
         }
         /// <summary>
-        /// Changing the city also rereads the region index. Both pickers must have a selection, or
-        /// the index is -1 and the lookup throws.
+        /// Changing the city also rereads the region index. A new region empties the city list,
+        /// which raises this with -1; that is left to pickQuestion_SelectedIndexChanged.
         /// </summary>
         private void c_list_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (p_list.SelectedIndex < 0 || c_list.SelectedIndex < 0)
+                return;
             order.place_Id = list_Data[p_list.SelectedIndex].ID + "";
             order.cityId = cities_Data[c_list.SelectedIndex].cityId + "";
 
@@ -204,6 +207,10 @@ namespace DravaRex.Views.Order
             }
             catch (Exception)
             {
+                if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "ar-SA")
+                    UserDialogs.Instance.Toast("حدث خطأ حاول مرة أخرى", TimeSpan.FromSeconds(5));
+                else
+                    UserDialogs.Instance.Toast("Error : Try again later", TimeSpan.FromSeconds(5));
             }
         }
         /// <summary>

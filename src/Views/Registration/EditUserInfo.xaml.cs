@@ -89,7 +89,8 @@ namespace DravaRex.Views.Registration
                 else
                 {
                     UserDialogs.Instance.Toast(Thread.CurrentThread.CurrentCulture.Name != "ar-SA" ? "Make sure you have an Internet connection" : "تاكد من وجود اتصال إنترنت", TimeSpan.FromSeconds(5));
-                    Xamarin.Forms.Application.Current.MainPage.Navigation.PopAsync();
+                    // This runs in the constructor, so the page is popped once it has been pushed.
+                    Device.BeginInvokeOnMainThread(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PopAsync());
                 }
             }
             catch (Exception e)
@@ -127,8 +128,8 @@ namespace DravaRex.Views.Registration
                         // double.Parse uses the current culture, so it must match the culture that
                         // wrote the value through lat + "".
                         MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(double.Parse(user.map_lat), double.Parse(user.map_lng)), Distance.FromMeters(50)));
-                        // Added without clearing, so the pin from the constructor stays on the
-                        // map.
+                        // Replaces the pin from the constructor.
+                        MyMap.Pins.Clear();
                         MyMap.Pins.Add(new Pin { Position = new Position(double.Parse(user.map_lat), double.Parse(user.map_lng)), Label = "Current", Type = PinType.Place });
                         MyMap.IsVisible = true;
                     }
@@ -149,6 +150,7 @@ namespace DravaRex.Views.Registration
                             locator.DesiredAccuracy = 50;
                             Plugin.Geolocator.Abstractions.Position position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(10000));
                             MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position.Latitude, position.Longitude), Distance.FromMeters(50)));
+                            MyMap.Pins.Clear();
                             MyMap.Pins.Add(new Pin { Position = new Position(position.Latitude, position.Longitude), Label = "Current", Type = PinType.Place });
                             ((LoginViewModel)BindingContext).user.map_lat = position.Latitude + "";
                             ((LoginViewModel)BindingContext).user.map_lng = position.Longitude + "";
@@ -184,6 +186,7 @@ namespace DravaRex.Views.Registration
             }
             catch (Exception e)
             {
+                UserDialogs.Instance.Toast(Thread.CurrentThread.CurrentCulture.Name != "ar-SA" ? "Error : Try again later" : "حدث خطأ حاول مرة أخرى", TimeSpan.FromSeconds(5));
                 UserDialogs.Instance.HideLoading();
             }
         }
@@ -201,6 +204,7 @@ namespace DravaRex.Views.Registration
             }
             catch (Exception e)
             {
+                UserDialogs.Instance.Toast(Thread.CurrentThread.CurrentCulture.Name != "ar-SA" ? "Error : Try again later" : "حدث خطأ حاول مرة أخرى", TimeSpan.FromSeconds(5));
                 UserDialogs.Instance.HideLoading();
             }
         }
@@ -250,6 +254,7 @@ namespace DravaRex.Views.Registration
                     locator.DesiredAccuracy = 50;
                     Plugin.Geolocator.Abstractions.Position position = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(10000));
                     MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position.Latitude, position.Longitude), Distance.FromMeters(50)));
+                    MyMap.Pins.Clear();
                     MyMap.Pins.Add(new Pin { Position = new Position(position.Latitude, position.Longitude), Label = "Current", Type = PinType.Place });
                     ((LoginViewModel)BindingContext).user.map_lat = position.Latitude + "";
                     ((LoginViewModel)BindingContext).user.map_lng = position.Longitude + "";

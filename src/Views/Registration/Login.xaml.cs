@@ -171,6 +171,7 @@ namespace DravaRex.Views.Registration
                         // used for a long press.
                         MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position.Latitude, position.Longitude), Distance.FromMeters(50)));
                         //Adding New Pin
+                        MyMap.Pins.Clear();
                         MyMap.Pins.Add(new Pin
                         {
                             Position = new Position(position.Latitude, position.Longitude),
