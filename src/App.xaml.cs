@@ -19,7 +19,8 @@ namespace DravaRex
             {
                 InitializeComponent();
 
-                CrossLocalNotifications.Current.Show("رواء", "اهلا بك في تطبيق رواء");
+                // A failed notification does not keep the stored user from being read.
+                try { CrossLocalNotifications.Current.Show("رواء", "اهلا بك في تطبيق رواء"); } catch (Exception) { }
 
                 // Arabic is the default, and it stays when no user is stored or the stored culture
                 // is null.

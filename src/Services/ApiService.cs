@@ -5,6 +5,7 @@ namespace DravaRex.Services
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using System.Net;
     using System.Net.Http;
     using System.Text;
     using System.Threading.Tasks;
@@ -28,13 +29,14 @@ namespace DravaRex.Services
                 var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
 
                 var respone = await httpClient.PostAsync(url, content);
+                respone.EnsureSuccessStatusCode();
                 var jsonString = await respone.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<List<T>>(jsonString);
             }
             catch(Exception _Ex)
             {               
-                return null;
+                throw;
             }
 
         }
@@ -47,37 +49,39 @@ namespace DravaRex.Services
             StringBuilder parameters = new StringBuilder()
                 .Append("?");
 
+            d = new Dictionary<string, string>(d);
+            d.Remove("TimeStamp");
             if (d.Count > 0)
             {
                 var lastItem = d.ElementAt(d.Count - 1);
-                d.Remove("TimeStamp");
 
                 foreach (KeyValuePair<string, string> item in d)
                 {
                     if (item.Key != lastItem.Key)
                     {
                         parameters
-                         .Append(item.Key + "=" + item.Value)
+                         .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value))
                          .Append("&");
                     }
                     else
                     {
                         parameters
-                        .Append(item.Key + "=" + item.Value);
+                        .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value));
                     }
 
                 }
 
                 var url = string.Format("{0}/{1}/{2}{3}", apiAddress, control, action, parameters);
-                respone = httpClient.PostAsync(url, content).Result;
+                respone = await httpClient.PostAsync(url, content);
             }
             else
             {
                 var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
-                respone = httpClient.PostAsync(url, content).Result;
+                respone = await httpClient.PostAsync(url, content);
             }
 
             
+            respone.EnsureSuccessStatusCode();
             var jsonString = await respone.Content.ReadAsStringAsync();
 
             return JsonConvert.DeserializeObject<ObservableCollection<T>>(jsonString);
@@ -92,6 +96,7 @@ namespace DravaRex.Services
             var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
 
             var respone = await httpClient.PostAsync(url, content);
+            respone.EnsureSuccessStatusCode();
             var jsonString = await respone.Content.ReadAsStringAsync();
             
 
@@ -113,13 +118,13 @@ namespace DravaRex.Services
                         if (item.Key != lastItem.Key)
                         {
                             parameters
-                             .Append(item.Key + "=" + item.Value)
+                             .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value))
                              .Append("&");
                         }
                         else
                         {
                             parameters
-                            .Append(item.Key + "=" + item.Value);
+                            .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value));
                         }
 
                     }
@@ -131,6 +136,7 @@ namespace DravaRex.Services
                         respone = await httpClient.GetAsync(url);
                     }
 
+            respone.EnsureSuccessStatusCode();
             var jsonString = await respone.Content.ReadAsStringAsync();
 
 
@@ -154,13 +160,13 @@ namespace DravaRex.Services
                         if (item.Key != lastItem.Key)
                         {
                             parameters
-                             .Append(item.Key + "=" + item.Value)
+                             .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value))
                              .Append("&");
                         }
                         else
                         {
                             parameters
-                            .Append(item.Key + "=" + item.Value);
+                            .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value));
                         }
 
                     }
@@ -174,13 +180,14 @@ namespace DravaRex.Services
                     respone = await httpClient.GetAsync(url);
                 }
 
+                respone.EnsureSuccessStatusCode();
                 var jsonString = await respone.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<ObservableCollection<T>>(jsonString);
             }
             catch(Exception _Ex)
             {
-                return null;
+                throw;
             }
         }
 
@@ -201,13 +208,13 @@ namespace DravaRex.Services
                         if (item.Key != lastItem.Key)
                         {
                             parameters
-                             .Append(item.Key + "=" + item.Value)
+                             .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value))
                              .Append("&");
                         }
                         else
                         {
                             parameters
-                            .Append(item.Key + "=" + item.Value);
+                            .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value));
                         }
 
                     }
@@ -221,13 +228,14 @@ namespace DravaRex.Services
                     respone = await httpClient.GetAsync(url);
                 }
 
+                respone.EnsureSuccessStatusCode();
                 var jsonString = await respone.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<List<T>>(jsonString);
             }
             catch (Exception _Ex)
             {
-                return null;
+                throw;
             }
         }
         public async Task<List<T>> GetLists<T>(string control, string action)
@@ -236,6 +244,7 @@ namespace DravaRex.Services
             var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
             var respone = await httpClient.GetAsync(url);
 
+            respone.EnsureSuccessStatusCode();
             var jsonString = await respone.Content.ReadAsStringAsync();
 
             return JsonConvert.DeserializeObject<List<T>>(jsonString);               
@@ -257,13 +266,13 @@ namespace DravaRex.Services
                         if (item.Key != lastItem.Key)
                         {
                             parameters
-                             .Append(item.Key + "=" + item.Value)
+                             .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value))
                              .Append("&");
                         }
                         else
                         {
                             parameters
-                            .Append(item.Key + "=" + item.Value);
+                            .Append(item.Key + "=" + WebUtility.UrlEncode(item.Value));
                         }
 
                     }
@@ -275,10 +284,11 @@ namespace DravaRex.Services
                         respone = await httpClient.GetAsync(url);
                     }
 
+            respone.EnsureSuccessStatusCode();
             var jsonString = await respone.Content.ReadAsStringAsync();
 
 
-            return JsonConvert.DeserializeObject<List<T>>(jsonString)[0];                                            
+            return (JsonConvert.DeserializeObject<List<T>>(jsonString) ?? new List<T>()).FirstOrDefault();                                            
         }
 
 
