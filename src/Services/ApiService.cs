@@ -91,7 +91,6 @@ namespace DravaRex.Services
         public async Task<T> GetOneWithPost<T, T1>(T1 data, string control, string action)
         {
             var httpClient = new HttpClient();
-            var json = JsonConvert.SerializeObject(data);
             var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
             var url = string.Format("{0}/{1}/{2}", apiAddress, control, action);
 

@@ -97,7 +97,7 @@ namespace DravaRex.Views.Order
                 order.Total = order.OrderItems.Sum(x => x.Total);
                 // VAT is 5% of the subtotal. A subtotal of 40 gives 2 here and a grand total of
                 // 42. Order.Total keeps the subtotal only, without tax.
-                double Tax = (double)order.Total * .05;
+                double Tax = order.Total * .05;
                 if (Thread.CurrentThread.CurrentCulture.Name == "ar-SA")
                 {
                     Cart_Price_AR.Text = order.Total + " ر.س";

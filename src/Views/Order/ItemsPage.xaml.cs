@@ -167,7 +167,7 @@ namespace DravaRex.Views.Order
                     // in afterwards.
                     list = await new ApiService().GetList<OrderItem>("Produtcs", UserData.Id_User.ToString(), null);
 
-                    if (listItems != null && listItems != null && listItems.Count > 0)
+                    if (listItems != null && listItems.Count > 0)
                     {
                         for (int i = 0; i < listItems.Count; i++)
                         {

@@ -38,7 +38,7 @@ namespace DravaRex.Views.Registration
                
                 // Alpha is 0.59; Color.FromRgba takes doubles, so 256 for each channel lies
                 // outside 0 to 1.
-                frame.BackgroundColor = Color.FromRgba(256, 256, 256, 59d / 100d);
+                frame.BackgroundColor = Color.FromRgba(256, 256, 256, 0.59);
                 UserDialogs.Instance.ShowLoading(Thread.CurrentThread.CurrentCulture.Name != "ar-SA" ? "Please Wait ..." : "إنتظر من فضلك");
                 getData();
                 UserDialogs.Instance.HideLoading();
@@ -110,8 +110,7 @@ namespace DravaRex.Views.Registration
             {
                 ApiService _apiService = new ApiService();
                 user.UserId = UserData.Id_User;
-                User response = await _apiService.GetOneWithPost<User, User>(user, "user", "data");
-                user = response;
+                user = await _apiService.GetOneWithPost<User, User>(user, "user", "data");
                 if (user.UserId > 0)
                 {
                     fullname.Text = user.fullname;
@@ -170,10 +169,10 @@ namespace DravaRex.Views.Registration
                     // getData fills list_Data before this runs. Setting p_list here raises
                     // pickQuestion_SelectedIndexChanged, which fills cities_Data before the next
                     // line reads it.
-                    p_list.SelectedIndex = list_Data.IndexOf(list_Data.SingleOrDefault(x => x.ID == int.Parse(user.place_Id))); ;
+                    p_list.SelectedIndex = list_Data.IndexOf(list_Data.SingleOrDefault(x => x.ID == int.Parse(user.place_Id)));
                     // SingleOrDefault returns null when the id is missing, IndexOf(null) gives -1
                     // and the picker is left empty; a duplicate id throws instead.
-                    c_list.SelectedIndex = cities_Data.IndexOf(cities_Data.SingleOrDefault(x => x.cityId == int.Parse(user.cityId))); ;
+                    c_list.SelectedIndex = cities_Data.IndexOf(cities_Data.SingleOrDefault(x => x.cityId == int.Parse(user.cityId)));
                     ((LoginViewModel)BindingContext).user.place_Id = user.place_Id;
                     ((LoginViewModel)BindingContext).user.cityId = user.cityId;
                 }

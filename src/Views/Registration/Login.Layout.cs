@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using DravaRex.CustomControls;
 using Xamarin.Forms.GoogleMaps;
 
@@ -202,7 +201,7 @@ namespace DravaRex.Views.Registration
         {
             // The translation is resolved directly with no service provider, because the page is
             // built in code rather than XAML.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         // Подпись поля ввода
