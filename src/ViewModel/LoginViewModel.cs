@@ -89,25 +89,25 @@ namespace DravaRex.ViewModel
                     // sent to the service.
                     if (!string.IsNullOrEmpty(userLogin.email) && !string.IsNullOrEmpty(userLogin.password))
                     {
-                        var serisla = await apiService.GetOneWithPost<User, User>(userLogin, "user", "login");
+                        var result = await apiService.GetOneWithPost<User, User>(userLogin, "user", "login");
 
                         // A UserId of zero or below is treated as rejected credentials, whatever
                         // else the response holds. A null response makes this line throw, which
                         // shows the generic error toast.
-                        if (serisla.UserId > 0)
+                        if (result.UserId > 0)
                         {
                             // UserData is filled before the local insert, so if the insert throws
                             // the session still holds this user while the screen stays on sign-in.
-                            UserData.Id_User = serisla.UserId;
-                            UserData.Name = serisla.fullname;
+                            UserData.Id_User = result.UserId;
+                            UserData.Name = result.fullname;
                             // The device culture is stamped onto the returned record before
                             // saving, so the stored row carries the current language rather than
                             // one from the server.
-                            serisla.CurrentCulture = UserData.CurrentCulture;
+                            result.CurrentCulture = UserData.CurrentCulture;
                             // Plain Insert, unlike InsertOrReplace in Command_Edit, so signing in
                             // again with a row already stored under the same key can fail. The
                             // catch then reports an error even though UserData is already set.
-                            SqliteService.Insert<User>(ref serisla);
+                            SqliteService.Insert<User>(ref result);
 
                             if (Thread.CurrentThread.CurrentCulture.Name != "ar-SA")
                                 UserDialogs.Instance.Toast("Welcome to DravaRex Factory", TimeSpan.FromSeconds(5));

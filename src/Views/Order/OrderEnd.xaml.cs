@@ -52,11 +52,11 @@ namespace DravaRex.Views.Order
                 // A long press lets the customer move the delivery spot by hand. It uses getLoc,
                 // so it replaces every pin and overwrites the stored coordinates.
                 MyMap.MapLongClicked += MyMap_MapLongClicked;
-                // getLocation and TempDataEN are async void and are not awaited. The constructor
+                // getLocation and getCitysData are async void and are not awaited. The constructor
                 // returns before the position or the regions arrive, and their errors never reach
                 // the catch here.
                 getLocation();
-                TempDataEN();
+                getCitysData();
             }
             catch (Exception)
             {
@@ -193,7 +193,7 @@ namespace DravaRex.Views.Order
         /// Loads the regions once. When offline it does nothing, p_list stays empty, and the order
         /// cannot pass the checks in Complete_process.
         /// </summary>
-        private async void TempDataEN()
+        private async void getCitysData()
         {
             try
             {

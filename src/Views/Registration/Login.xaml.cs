@@ -80,7 +80,7 @@ namespace DravaRex.Views.Registration
             getLoc(e.Point.Latitude, e.Point.Longitude);
         }
 
-        private async void TempDataEN()
+        private async void getCitysData()
         {
             try
             {
@@ -213,7 +213,7 @@ namespace DravaRex.Views.Registration
             {
                 logInStackLayout.IsVisible = false;
                 RegistStackLayout.IsVisible = true;
-                // A fixed starting pin and view are shown at once. getLocation and TempDataEN are
+                // A fixed starting pin and view are shown at once. getLocation and getCitysData are
                 // async void and are not awaited, so they run on after this method returns. The
                 // GPS fix moves the map later, and the region list fills in when the request
                 // finishes.
@@ -221,7 +221,7 @@ namespace DravaRex.Views.Registration
 
                 getLocation();
 
-                TempDataEN();
+                getCitysData();
 
                 if (System.Threading.Thread.CurrentThread.CurrentCulture.Name != "ar-SA")
                 {
